@@ -517,9 +517,9 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             }
             catch (Exception)
             {
-                // When the category file cannot be read, this predicate ends in a trailing "or",
-                // and the selections below use it unchanged.
-                categoryPath= "contains(@Category,'%STORAGE_CATEGORY%') or";
+                // When the category file cannot be read, the bare template is used, and the
+                // selections below then match no release.
+                categoryPath= "contains(@Category,'%STORAGE_CATEGORY%')";
             }
            
             // Inf packages are those whose SrcPath contains "inf"; OEM packages are those whose
@@ -832,8 +832,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                                                            IntegrationKitUtilities.PackageType.DriverPackage,
                                                            driverPackage.Version))
                 {
-                    // The message says Boot Image although this deletes driver packages.
-                    throw new Exception("Failed to delete Boot Image: " + driverPackage.Name + "[" + driverPackage.PackageID + "].");
+                    throw new Exception("Failed to delete Driver Package: " + driverPackage.Name + "[" + driverPackage.PackageID + "].");
                 }
             }
         }
