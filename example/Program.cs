@@ -3,10 +3,13 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using Microsoft.ConfigurationManagement.AdminConsole;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Microsoft.ConfigurationManagement.OemDeployment.ArrayBuilder;
+using Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client;
 using Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Utils;
 
 namespace Example
@@ -25,6 +28,12 @@ namespace Example
                         if (args.Length >= 3)
                         {
                             return ArraySettings(args);
+                        }
+                        break;
+                    case "steps":
+                        if (args.Length == 3)
+                        {
+                            return Steps(args);
                         }
                         break;
                     case "cab":
@@ -53,6 +62,7 @@ namespace Example
                 return 1;
             }
             Console.Error.WriteLine("usage: Example.exe array LEVELS.xml OPTIONS.xml [VALUES.xml] [LEVEL]");
+            Console.Error.WriteLine("       Example.exe steps SITE.xml TASKSEQUENCE.xml");
             Console.Error.WriteLine("       Example.exe cab SITE.xml CABFILE ARCHITECTURE[,ARCHITECTURE…] [storage]");
             Console.Error.WriteLine("       Example.exe bootimages SITE.xml CABFILE");
             Console.Error.WriteLine("       Example.exe toolkit MSIFILE");
@@ -84,6 +94,37 @@ namespace Example
                 Console.WriteLine("OptionsValues: " + (values == null ? "(none)" : values.OuterXml));
                 return 0;
             }
+        }
+
+        /// <summary>
+        /// Plays the task sequence editor: adds a client deployment step and a custom reboot step
+        /// to the task sequence, each page with its option page in a tab titled by its Title.
+        /// </summary>
+        private static int Steps(string[] args)
+        {
+            XmlDocument taskSequence = new XmlDocument();
+            taskSequence.Load(args[2]);
+            SmsPageData pageData = new SmsPageData(Connect(args[1]), taskSequence, null);
+            DellClientDeploymentCustomAction deployment = new DellClientDeploymentCustomAction(pageData);
+            DellCustomRebootAction_Extension reboot = new DellCustomRebootAction_Extension(pageData);
+            TabControl tabs = new TabControl();
+            tabs.Dock = DockStyle.Fill;
+            foreach (SmsPageControl page in new SmsPageControl[] { deployment, new DellClientDeploymentCustomActionOptions(pageData), reboot, new DellCustomRebootActionOptions(pageData) })
+            {
+                TabPage tab = new TabPage(page == deployment ? deployment.TaskStepName : page == reboot ? reboot.TaskStepName : page.Title);
+                tab.Controls.Add(page);
+                tabs.TabPages.Add(tab);
+            }
+            // As the console does, an error in a page's event handler is reported and the editor stays.
+            Application.ThreadException += (sender, e) => Console.Error.WriteLine("Error: " + e.Exception.Message);
+            using (Form editor = new Form())
+            {
+                editor.Text = "Task Sequence Editor";
+                editor.ClientSize = new Size(560, 170);
+                editor.Controls.Add(tabs);
+                Application.Run(editor);
+            }
+            return 0;
         }
 
         /// <summary>

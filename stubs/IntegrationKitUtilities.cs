@@ -58,9 +58,25 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
             return selected == null ? null : selected.InnerText;
         }
 
+        /// <summary>
+        /// The nodes the XPath selects in the document.
+        /// </summary>
+        public static XmlNodeList GetXmlNodeList(XmlDocument document, string xpath)
+        {
+            return document.SelectNodes(xpath);
+        }
+
         #endregion
 
         #region Site and registry
+
+        /// <summary>
+        /// A property of a site object as text.
+        /// </summary>
+        public static string GetROStringProperty(IResultObject resultObject, string propertyName)
+        {
+            return resultObject[propertyName].StringValue;
+        }
 
         /// <summary>
         /// Every package of the kind in the site.

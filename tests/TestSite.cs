@@ -22,7 +22,7 @@ namespace Tests
     {
         public const string VendorKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\{0}\{1}";
 
-        private readonly object previousInstallationFolder = Registry.GetValue(VendorKey, "InstallationDirectory", null);
+        private readonly List<string[]> previousRegistryValues = new List<string[]>();
 
         /// <summary>
         /// The objects' XML may name the folder as %FOLDER%.
@@ -33,7 +33,7 @@ namespace Tests
             InstallationFolder = Path.Combine(Folder, "install");
             Directory.CreateDirectory(InstallationFolder);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MassStorageCategory.xml"), Path.Combine(InstallationFolder, "MassStorageCategory.xml"));
-            Registry.SetValue(VendorKey, "InstallationDirectory", InstallationFolder);
+            SetRegistryValue(VendorKey, "InstallationDirectory", InstallationFolder);
 
             SiteFile = Path.Combine(Folder, "site.xml");
             File.WriteAllText(SiteFile, "<Site SiteCode='" + siteCode + "' ServerName='" + Folder.TrimStart('/') + "/server'>" + objects.Replace("%FOLDER%", Folder) + "</Site>");
@@ -65,6 +65,15 @@ namespace Tests
             XmlDocument site = new XmlDocument();
             site.Load(SiteFile);
             return site;
+        }
+
+        /// <summary>
+        /// Sets a registry value until the site is disposed.
+        /// </summary>
+        public void SetRegistryValue(string key, string name, string value)
+        {
+            previousRegistryValues.Add(new[] { key, name, Registry.GetValue(key, name, null) as string });
+            Registry.SetValue(key, name, value);
         }
 
         /// <summary>
@@ -148,9 +157,12 @@ namespace Tests
 
         public void Dispose()
         {
-            if (previousInstallationFolder != null)
+            foreach (string[] previous in previousRegistryValues)
             {
-                Registry.SetValue(VendorKey, "InstallationDirectory", previousInstallationFolder);
+                if (previous[2] != null)
+                {
+                    Registry.SetValue(previous[0], previous[1], previous[2]);
+                }
             }
             Directory.Delete(Folder, true);
         }

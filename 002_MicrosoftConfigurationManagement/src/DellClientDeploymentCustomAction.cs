@@ -89,7 +89,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client
             // Names the dialog class by its type name followed by the assembly name
             // "ClientDeployment". Renaming DellCreateTaskSequenceDialog_Extension or the assembly
             // requires the same change here.
-            this.overrideClass = "Microsoft.ConfigurationManagement.OemDeployment.Dell.Client.DellCreateTaskSequenceDialog_Extension,ClientDeployment";
+            this.overrideClass = "Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client.DellCreateTaskSequenceDialog_Extension,ClientDeployment";
             AssignProperties();
         }
 
