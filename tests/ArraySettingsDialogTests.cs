@@ -15,14 +15,7 @@ namespace Tests
 
         private static XmlNode Xml(string text)
         {
-            XmlDocument document = new XmlDocument();
-            document.LoadXml(text);
-            return document.DocumentElement;
-        }
-
-        private static T Find<T>(Form dialog, string name) where T : Control
-        {
-            return (T)dialog.Controls.Find(name, true).Single();
+            return TestSite.Xml(text).DocumentElement;
         }
 
         [Fact]
@@ -34,7 +27,7 @@ namespace Tests
                 dialog.OemOptionsNode = Xml("<OemOptions><Option Name='ReadPolicy' Description='Read ahead'><Setting>Adaptive</Setting><Setting>ReadAhead</Setting></Option>"
                     + "<Option Name='WritePolicy'><Setting>WriteBack</Setting><Setting>WriteThrough</Setting></Option></OemOptions>");
                 dialog.OptionsValues = Xml("<ArrayOptions><Option Name='WritePolicy' Value='WriteThrough'/></ArrayOptions>");
-                ComboBox levels = Find<ComboBox>(dialog, "comboBoxRaidLevel");
+                ComboBox levels = TestSite.Find<ComboBox>(dialog, "comboBoxRaidLevel");
 
                 Assert.Equal(new[] { "Select", "RAID 0 (Striping)", "RAID 1 (Mirroring)", "RAID 5 (Striping with parity)", "RAID 10 (Striped mirrors)", "Dynamic", "None" },
                     levels.Items.Cast<string>());
@@ -43,7 +36,7 @@ namespace Tests
                 levels.SelectedIndex = 3;
 
                 Assert.Equal("5", dialog.ArrayLevelSelected);
-                Assert.StartsWith("RAID 5 stripes data", Find<RichTextBox>(dialog, "richTextBoxRaidDescriptionText").Text);
+                Assert.StartsWith("RAID 5 stripes data", TestSite.Find<RichTextBox>(dialog, "richTextBoxRaidDescriptionText").Text);
                 Assert.Equal("<ArrayOptions><Option Name=\"ReadPolicy\" Value=\"Adaptive\" /><Option Name=\"WritePolicy\" Value=\"WriteThrough\" /></ArrayOptions>",
                     dialog.OptionsValues.OuterXml);
             }
@@ -57,7 +50,7 @@ namespace Tests
                 dialog.ArrayLevelSettings = null;
 
                 Assert.Equal(new[] { "Select", "RAID 0 (Striping)", "RAID 1 (Mirroring)", "RAID 5 (Striping with parity)" },
-                    Find<ComboBox>(dialog, "comboBoxRaidLevel").Items.Cast<string>());
+                    TestSite.Find<ComboBox>(dialog, "comboBoxRaidLevel").Items.Cast<string>());
             }
         }
 
@@ -72,9 +65,9 @@ namespace Tests
 
                 dialog.ArrayLevelSelected = level;
 
-                Assert.Equal(level, Find<ComboBox>(dialog, "comboBoxRaidLevel").SelectedItem);
+                Assert.Equal(level, TestSite.Find<ComboBox>(dialog, "comboBoxRaidLevel").SelectedItem);
                 Assert.Equal(level, dialog.ArrayLevelSelected);
-                Assert.StartsWith(description, Find<RichTextBox>(dialog, "richTextBoxRaidDescriptionText").Text);
+                Assert.StartsWith(description, TestSite.Find<RichTextBox>(dialog, "richTextBoxRaidDescriptionText").Text);
             }
         }
 
@@ -88,7 +81,7 @@ namespace Tests
                 dialog.ArrayLevelSelected = "6";
 
                 Assert.Equal("6", dialog.ArrayLevelSelected);
-                Assert.Equal("Select", Find<ComboBox>(dialog, "comboBoxRaidLevel").SelectedItem);
+                Assert.Equal("Select", TestSite.Find<ComboBox>(dialog, "comboBoxRaidLevel").SelectedItem);
             }
         }
     }

@@ -25,18 +25,6 @@ namespace Tests
         private const string Config = "<Configuration><ResultCodes><ResultCode Code='0' /></ResultCodes><CustomRebootOptions><PackageIdReplacement>"
             + "<Package ID='TTX00001' Title='Client Configuration ToolKit' /></PackageIdReplacement></CustomRebootOptions></Configuration>";
 
-        private static XmlDocument Xml(string text)
-        {
-            XmlDocument document = new XmlDocument();
-            document.LoadXml(text);
-            return document;
-        }
-
-        private static T Find<T>(Control parent, string name) where T : Control
-        {
-            return (T)parent.Controls.Find(name, true).Single();
-        }
-
         private static string Toolkit(string id, string name, string version)
         {
             return "<SMS_Package PackageID='" + id + "' Name='" + name + "' Version='" + version + "' PkgSourcePath='\\\\SRV\\SMS_ABC\\" + ToolkitFolder + version + "\\CCTK' />";
@@ -64,13 +52,13 @@ namespace Tests
             using (TestSite site = new TestSite("ABC", string.Empty))
             {
                 site.SetRegistryValue(VendorKey64, "InstallationDirectory", site.Folder);
-                SmsPageData pageData = new SmsPageData(site.Connection, Xml("<sequence />"), null);
+                SmsPageData pageData = new SmsPageData(site.Connection, TestSite.Xml("<sequence />"), null);
 
                 using (DellClientDeploymentCustomAction page = new DellClientDeploymentCustomAction(pageData))
                 using (DellClientDeploymentCustomActionOptions options = new DellClientDeploymentCustomActionOptions(pageData))
                 {
-                    Assert.Equal("Client Deployment", Find<RichTextBox>(page, "textBoxFormHeader").Text);
-                    Assert.NotNull(Find<PictureBox>(page, "pictureBoxOEMLogo").Image);
+                    Assert.Equal("Client Deployment", TestSite.Find<RichTextBox>(page, "textBoxFormHeader").Text);
+                    Assert.NotNull(TestSite.Find<PictureBox>(page, "pictureBoxOEMLogo").Image);
                     Assert.Equal(new[] { "Torritix", "TTX", "Client Deployment", "OEM_ClientDeploymentAction", "OEM_CustomRebootAction" },
                         new[] { page.OemName, page.OemShortName, page.TaskStepName, page.DeploymentWmiClassName, page.RebootWmiClassName });
                     Assert.Contains("DellClientDeploymentCustomAction: trace log started", File.ReadAllText(Path.Combine(site.Folder, "ClientDeployment.log")));
@@ -84,7 +72,7 @@ namespace Tests
         {
             using (TestSite site = new TestSite("ABC", string.Empty))
             {
-                SmsPageData pageData = new SmsPageData(site.Connection, Xml("<sequence />"), null);
+                SmsPageData pageData = new SmsPageData(site.Connection, TestSite.Xml("<sequence />"), null);
 
                 using (DellCustomRebootAction_Extension page = new DellCustomRebootAction_Extension(pageData))
                 using (DellCustomRebootActionOptions options = new DellCustomRebootActionOptions(pageData))
@@ -101,19 +89,19 @@ namespace Tests
         {
             using (TestSite site = new TestSite("ABC", string.Empty))
             {
-                SmsPageData pageData = new SmsPageData(site.Connection, Xml("<sequence />"), null);
+                SmsPageData pageData = new SmsPageData(site.Connection, TestSite.Xml("<sequence />"), null);
                 foreach (ServerDeploymentCustomAction page in new ServerDeploymentCustomAction[] { new DellClientDeploymentCustomAction(pageData), new DellCustomRebootAction_Extension(pageData) })
                 {
-                    LinkLabel link = Find<LinkLabel>(page, "linkSupport");
+                    LinkLabel link = TestSite.Find<LinkLabel>(page, "linkSupport");
                     typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
 
                     using (DellAbout about = Application.OpenForms.OfType<DellAbout>().Single())
                     {
                         Assert.Equal("About Client Deployment", about.Text);
-                        Assert.Equal("Client Deployment", Find<RichTextBox>(about, "textBoxFormHeader").Text);
-                        Assert.StartsWith("Task sequence steps", Find<RichTextBox>(about, "richTextBoxCenterContent").Text);
-                        Assert.Equal("Copyright and licence", Find<LinkLabel>(about, "linkCopyright").Text);
-                        Assert.Equal("Technical support", Find<LinkLabel>(about, "linkSupport").Text);
+                        Assert.Equal("Client Deployment", TestSite.Find<RichTextBox>(about, "textBoxFormHeader").Text);
+                        Assert.StartsWith("Task sequence steps", TestSite.Find<RichTextBox>(about, "richTextBoxCenterContent").Text);
+                        Assert.Equal("Copyright and licence", TestSite.Find<LinkLabel>(about, "linkCopyright").Text);
+                        Assert.Equal("Technical support", TestSite.Find<LinkLabel>(about, "linkSupport").Text);
                     }
                     page.Dispose();
                 }
@@ -124,13 +112,13 @@ namespace Tests
         public void CreateMergesTheNewestToolkitIntoTheTemplateAndAddsTheTaskSequence()
         {
             using (TestSite site = ToolkitSite(Toolkit("ABC00001", "Client Configuration ToolKit", "2.0.0") + Toolkit("ABC00002", "Client Configuration ToolKit", "2.1.0")))
-            using (DellClientDeploymentCustomAction page = new DellClientDeploymentCustomAction(new SmsPageData(site.Connection, Xml("<sequence />"), null)))
+            using (DellClientDeploymentCustomAction page = new DellClientDeploymentCustomAction(new SmsPageData(site.Connection, TestSite.Xml("<sequence />"), null)))
             using (Form dialog = page.CreateOverrideDialog())
             {
                 Assert.IsType<DellCreateTaskSequenceDialog_Extension>(dialog);
                 dialog.Show();
 
-                Find<Button>(dialog, "btnCreate").PerformClick();
+                TestSite.Find<Button>(dialog, "btnCreate").PerformClick();
 
                 XmlDocument template = new XmlDocument();
                 template.Load(Path.Combine(site.Folder, "template.xml"));
@@ -142,7 +130,7 @@ namespace Tests
                 Assert.Equal(2, config.SelectNodes("/Configuration/ResultCodes/ResultCode").Count);
                 XmlElement taskSequence = (XmlElement)site.Read().SelectSingleNode("//SMS_TaskSequencePackage");
                 Assert.Equal("Client Deployment Task Sequence", taskSequence.GetAttribute("Name"));
-                Assert.Equal("ABC00002", Xml(taskSequence.GetAttribute("Sequence")).SelectSingleNode("//step/@package").Value);
+                Assert.Equal("ABC00002", TestSite.Xml(taskSequence.GetAttribute("Sequence")).SelectSingleNode("//step/@package").Value);
             }
         }
 
@@ -152,7 +140,7 @@ namespace Tests
             using (TestSite site = ToolkitSite(Toolkit("ABC00001", "Client Configuration ToolKit", "2.9.1") + Toolkit("ABC00002", "client configuration toolkit", "2.10.0")
                 + Toolkit("ABC00003", "Other ToolKit", "9.0")))
             {
-                XmlDocument taskSequence = new CreateTaskSequenceDialog_ExtensionsUtils().FixCCTKPackageReference(site.Connection, Xml(Template), Xml(Config));
+                XmlDocument taskSequence = new CreateTaskSequenceDialog_ExtensionsUtils().FixCCTKPackageReference(site.Connection, TestSite.Xml(Template), TestSite.Xml(Config));
 
                 Assert.Equal("ABC00002", taskSequence.SelectSingleNode("//step/@package").Value);
             }
@@ -166,13 +154,13 @@ namespace Tests
             using (TestSite site = ToolkitSite(withToolkitPackage ? Toolkit("ABC00002", "Client Configuration ToolKit", "2.1.0") : string.Empty))
             {
                 site.Write(ToolkitFolder.Replace('\\', '/') + "2.1.0/CCTK/CCTKErrorCodes.xml", errorCodes);
-                XmlDocument taskSequence = Xml(Template);
-                XmlDocument config = Xml(Config);
+                XmlDocument taskSequence = TestSite.Xml(Template);
+                XmlDocument config = TestSite.Xml(Config);
 
                 new CreateTaskSequenceDialog_ExtensionsUtils().AddResultCodesFromCCTK(site.Connection, taskSequence, config);
 
-                Assert.Equal(Xml(Template).OuterXml, taskSequence.OuterXml);
-                Assert.Equal(Xml(Config).OuterXml, config.OuterXml);
+                Assert.Equal(TestSite.Xml(Template).OuterXml, taskSequence.OuterXml);
+                Assert.Equal(TestSite.Xml(Config).OuterXml, config.OuterXml);
             }
         }
     }

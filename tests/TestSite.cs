@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using System.Xml;
 using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
 using Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Utils;
@@ -127,6 +129,21 @@ namespace Tests
                 nodes += "<Package SrcPath='" + folder + file + "' DestPath='" + folder + file + "' />";
             }
             return nodes;
+        }
+
+        public static XmlDocument Xml(string text)
+        {
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(text);
+            return document;
+        }
+
+        /// <summary>
+        /// The control of that name under the parent.
+        /// </summary>
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
         }
 
         /// <summary>
