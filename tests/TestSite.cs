@@ -70,7 +70,8 @@ namespace Tests
         }
 
         /// <summary>
-        /// Sets a registry value until the site is disposed.
+        /// Sets a registry value under HKEY_LOCAL_MACHINE until the site is disposed, which puts back
+        /// the earlier value or removes one that was not there.
         /// </summary>
         public void SetRegistryValue(string key, string name, string value)
         {
@@ -174,11 +175,20 @@ namespace Tests
 
         public void Dispose()
         {
+            // Last set first, so that a value set twice ends as it was before the first.
+            previousRegistryValues.Reverse();
             foreach (string[] previous in previousRegistryValues)
             {
                 if (previous[2] != null)
                 {
                     Registry.SetValue(previous[0], previous[1], previous[2]);
+                }
+                else
+                {
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(previous[0].Substring(@"HKEY_LOCAL_MACHINE\".Length), true))
+                    {
+                        key.DeleteValue(previous[1], false);
+                    }
                 }
             }
             Directory.Delete(Folder, true);
