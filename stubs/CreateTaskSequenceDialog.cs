@@ -44,12 +44,20 @@ namespace Microsoft.ConfigurationManagement.IntegrationDevelopmentKit
         }
 
         /// <summary>
-        /// Loads the template file, then calls SetupCustomProperties.
+        /// Keeps the connection in which the task sequence is created.
         /// </summary>
-        public CreateTaskSequenceDialog(ConnectionManagerBase connectionManager, XmlDocument currentTaskSequenceXml, string baseRegKey, string templateFile)
+        public CreateTaskSequenceDialog(ConnectionManagerBase connectionManager)
             : this()
         {
             this.Connection = (WqlConnectionManager)connectionManager;
+        }
+
+        /// <summary>
+        /// Loads the template file, then calls SetupCustomProperties.
+        /// </summary>
+        public CreateTaskSequenceDialog(ConnectionManagerBase connectionManager, XmlDocument currentTaskSequenceXml, string baseRegKey, string templateFile)
+            : this(connectionManager)
+        {
             this.BaseRegistryKey = baseRegKey;
             this.templateXml = new XmlDocument();
             this.templateXml.Load(templateFile);

@@ -146,6 +146,27 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void KeepsThePackageReferenceWithoutAToolkitPackage()
+        {
+            using (TestSite site = ToolkitSite(Toolkit("ABC00003", "Other ToolKit", "9.0")))
+            {
+                XmlDocument taskSequence = new CreateTaskSequenceDialog_ExtensionsUtils().FixCCTKPackageReference(site.Connection, TestSite.Xml(Template), TestSite.Xml(Config));
+
+                Assert.Equal(TestSite.Xml(Template).OuterXml, taskSequence.OuterXml);
+            }
+        }
+
+        [Fact]
+        public void TheDialogKeepsTheConnectionItIsGiven()
+        {
+            using (TestSite site = new TestSite("ABC", string.Empty))
+            using (DellCreateTaskSequenceDialog_Extension dialog = new DellCreateTaskSequenceDialog_Extension(site.Connection))
+            {
+                Assert.Same(site.Connection, dialog.Connection);
+            }
+        }
+
         [Theory]
         [InlineData(false, "<ErrorCodes><ResultCode Code='119' /></ErrorCodes>")]
         [InlineData(true, "<ErrorCodes>")]

@@ -230,7 +230,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client
         /// <summary>
         /// Acts on the first Package entry titled as the toolkit. Every occurrence of its ID in the
         /// serialized task sequence, attributes and text alike, becomes the newest toolkit package
-        /// ID, and the document is then reloaded.
+        /// ID, and the document is then reloaded. It stays unchanged when no toolkit package exists.
         /// </summary>
         public XmlDocument FixCCTKPackageReference(WqlConnectionManager Connection, XmlDocument taskSequenceXml, XmlDocument configXml)
         {
@@ -243,6 +243,10 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client
                 {
                     string taskSequenceXmlData = taskSequenceXml.OuterXml;
                     IResultObject pkg = GetLatestPackage(Connection, Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client.Properties.Resources.ClientToolKit);
+                    if (pkg == null)
+                    {
+                        return taskSequenceXml;
+                    }
                     string pkgIdLatest = IntegrationKitUtilities.GetROStringProperty(pkg, "PackageID");
 
                     taskSequenceXmlData = taskSequenceXmlData.Replace(pkgId, pkgIdLatest);

@@ -55,6 +55,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client
         public DellCreateTaskSequenceDialog_Extension()
         { }
         public DellCreateTaskSequenceDialog_Extension(ConnectionManagerBase connectionManager)
+            : base(connectionManager)
         { }
         #endregion
 
