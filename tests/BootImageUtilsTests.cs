@@ -22,7 +22,8 @@ namespace Tests
         [Fact]
         public void CreatesABootImageWithTheCabsDriversAndDeletesItForARecreate()
         {
-            using (TestSite site = new TestSite("ABC", BootImagePackage("Boot image (x64)", "9", "6.1.7600.16385", "Source") + BootImagePackage("Itanium", "6", "6.1", "")))
+            using (TestSite site = new TestSite("ABC", BootImagePackage("Itanium", "6", "6.1", "") + BootImagePackage("Boot image (x86)", "0", "6.1.7600.16385", "Source")
+                + BootImagePackage("Boot image (x64)", "9", "6.1.7600.16385", "Source &amp; tools")))
             {
                 File.WriteAllText(Path.Combine(site.Folder, "boot9.wim"), "wim");
                 CabUtils cabUtils = new CabUtils(site.Connection);
@@ -37,10 +38,10 @@ namespace Tests
 
                 XmlElement created = (XmlElement)site.Read().SelectSingleNode("//SMS_BootImagePackage[@Name='Dell Client Win7PE Boot Image (A02) x64']");
                 Assert.Equal("9", created.GetAttribute("Architecture"));
-                Assert.Equal("Source" + Environment.NewLine + "Contains Dell Drivers Version: A02", created.GetAttribute("Description"));
+                Assert.Equal("Source & tools" + Environment.NewLine + "Contains Dell Drivers Version: A02", created.GetAttribute("Description"));
                 Assert.Equal("wim", File.ReadAllText(Path.Combine(site.Share, "OSD/Lib/BootImages/Dell/Client/x64/OEM_BOOT_IMAGE_x64.wim")));
                 Assert.Equal(new[] { "e1k.inf", "iastor.inf" }, created.GetAttribute("ReferencedDrivers").Split(';').Select(Path.GetFileName).OrderBy(name => name));
-                ProgressInformation completed = reports.Single(report => report.Status == "Completed Boot Image 1 of 1 ...");
+                ProgressInformation completed = reports.Single(report => report.Status.StartsWith("Completed Boot Image"));
                 Assert.Contains("iastor.inf\t\t9.6", completed.DetailsSections.Last().SectionContent);
                 Assert.Equal("Created 1 boot image(s). See Details below for more information.", reports.Last().Item);
 

@@ -31,11 +31,12 @@ namespace Tests
 
                 Assert.Equal("E6400", cab.Platform);
                 Assert.Equal("A02", cab.Version);
-                Assert.Equal(new[] { "winpe winpe 3.0 x86", "winpe winpe 3.0 x64" },
+                Assert.Equal(new[] { "winpe winpe 6.1 x86", "winpe winpe 6.1 x64" },
                     cab.CabDriverInformationList.Select(os => os.OSName + " " + os.OSType + " " + os.OSVersion + " " + os.Architecture));
                 Assert.Equal(new[] { "x64", "x86" }, cabUtils.GetSupportedArchitectures(cab));
                 Assert.False(cab.ContainsWinXPDrivers());
                 Assert.True(cab.IsBootImageSupported(BootImage("9", "6.1.7600")));
+                Assert.False(cab.IsBootImageSupported(BootImage("9", "10.0.19041")));
                 Assert.Equal(new[] { "e1k.inf 1.2", "iastor.inf 9.6" },
                     cab.GetInfFileInformation(BootImage("0", "6.1.7600")).Select(file => file[0] + " " + file[1]));
             }

@@ -107,7 +107,7 @@ namespace Tests
                 files.Add(Write(Path.Combine(source, root, "storage/R200/iastor.inf"), "[Version]\nCatalogFile=iastor.cat\n"));
                 files.Add(Write(Path.Combine(source, root, "storage/R200/iastor.cat"), "cat"));
                 files.Add(Write(Path.Combine(source, root, "storage/R200/txtsetup.oem"), "[Disks]"));
-                osNodes += "<OS Type='winpe' Name='winpe' MajorVersion='3' MinorVersion='0' Arch='" + architecture + "'>"
+                osNodes += "<OS Type='winpe' Name='winpe' MajorVersion='6' MinorVersion='1' Arch='" + architecture + "'>"
                     + "<Release ReleaseID='R100' VendorVersion='1.2' Category='Network'>" + PackageNodes(root + "/network/R100/", "e1k.inf", "e1k.cat") + "</Release>"
                     + "<Release ReleaseID='R200' VendorVersion='9.6' Category='Storage'>" + PackageNodes(root + "/storage/R200/", "iastor.inf", "iastor.cat", "txtsetup.oem") + "</Release></OS>";
             }

@@ -10,6 +10,7 @@ using CabinetFile;
 using System.Text;
 using System.Collections;
 using System.Text.RegularExpressions;
+using System.Security;
 
 namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Utils
 {
@@ -90,7 +91,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
         public List<String> GetBootImages(List<BootImage> bootImages, bool includeAll)
         {
             // Images that fail while being read are either skipped and reported by name, or still
-            // added, depending on includeAll.
+            // added when their object was built, depending on includeAll.
             SccmObjectInstallerDellExtensions sccmObjectInstaller = new SccmObjectInstallerDellExtensions(Connection);
             List<IResultObject> imageList = IntegrationKitUtilities.GetAllPackagesByType(sccmObjectInstaller.Connection, IntegrationKitUtilities.PackageType.BootImage);
             BootImage bootImage = null;
@@ -102,8 +103,9 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                 try
                 {
                     bootImageName = String.Empty;
-                    // bootImageName is reset first so a failure on the Name lookup records an
-                    // empty name and not the previous image's name.
+                    bootImage = null;
+                    // bootImageName and bootImage are reset first so a failure on the Name lookup
+                    // records an empty name, and not the previous image's name or object.
                     bootImageName = resultobject["Name"].StringValue;
                     bootImage = new BootImage(bootImageName, resultobject.Properties["Architecture"].StringValue);
 
@@ -121,10 +123,12 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                 {
                     if (includeAll)
                     {
-                        // Adds whatever bootImage held when the exception was raised. If
-                        // construction failed, that is the object built for an earlier image, or
-                        // null.
-                        bootImages.Add(bootImage);
+                        // Adds the object built for this image when a later field failed. If
+                        // construction failed, there is none and the image is left out.
+                        if (bootImage != null)
+                        {
+                            bootImages.Add(bootImage);
+                        }
                     }
                     else
                     {
@@ -267,8 +271,8 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             // The generated name is written back to bootImage. RefreshBootImage and
             // CreateInjectChangesNode later look up the new package by this name.
             bootImage.Name = GenerateBootImageName(bootImage, cabInformation);
-            bootImageXml = bootImageXml.Replace("%NAME%", bootImage.Name);
-            bootImageXml = bootImageXml.Replace("%DESCRIPTION%", packageDescription);
+            bootImageXml = bootImageXml.Replace("%NAME%", SecurityElement.Escape(bootImage.Name));
+            bootImageXml = bootImageXml.Replace("%DESCRIPTION%", SecurityElement.Escape(packageDescription));
             bootImageXml = bootImageXml.Replace("%DRIVER_VERSION%", cabInformation.Version);
             bootImageXml = bootImageXml.Replace("%ARCHITECTURE%", bootImage.Architecture);
             // Throws NullReferenceException if the cab has no entry for this boot image, because
@@ -278,11 +282,11 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             bootImageXml = bootImageXml.Replace("%BOOT_IMAGE_VERSION%", bootImage.OSVersion.ToString());
             bootImageXml = bootImageXml.Replace("%MIN_OS_VERSION%", (new System.Version(cabDriverInformation.OSVersion.Major + 4, cabDriverInformation.OSVersion.Minor).ToString()));
             bootImageXml = bootImageXml.Replace("%NEW_BOOT_IMAGE_PATH%", bootImage.PkgPath);
-            bootImageXml = bootImageXml.Replace("%BOOT_IMAGE_PACKAGE_SOURCE_PATH%", bootImage.PkgSourcePath);
+            bootImageXml = bootImageXml.Replace("%BOOT_IMAGE_PACKAGE_SOURCE_PATH%", SecurityElement.Escape(bootImage.PkgSourcePath));
 
             XmlDocument document = new XmlDocument();
-            // Throws if a substituted value, such as a name or description containing '<' or '&',
-            // makes the XML malformed.
+            // The name, description and source path are escaped above, so a '<' or '&' in them
+            // reads back as it was.
             document.LoadXml(bootImageXml);
 
             return document;
@@ -311,13 +315,13 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                     System.IO.SearchOption.AllDirectories);
                 for (int counter = 0; counter < files.Length; counter++)
                 {
-                    sb.Append(_ImportDriverXmlTemplate.Replace("%DRIVER_SOURCE_PATH%", files[counter]));
+                    sb.Append(_ImportDriverXmlTemplate.Replace("%DRIVER_SOURCE_PATH%", SecurityElement.Escape(files[counter])));
                 }
             }
 
             XmlNode nameNode = bootImagePackageXml.SelectSingleNode("/WinPEImage/BootImagePackage/Name");
             String imageName = nameNode.InnerText;
-            String result = _BootImagePackageInjectChangesXmlTemplate.Replace("%NAME%", imageName);
+            String result = _BootImagePackageInjectChangesXmlTemplate.Replace("%NAME%", SecurityElement.Escape(imageName));
             result = result.Replace("%IMPORT_DRIVERS%", sb.ToString());
             XmlDocumentFragment fragment = bootImagePackageXml.CreateDocumentFragment();
             fragment.InnerXml = result;
@@ -395,12 +399,13 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                     _InjectDriversIntoBootImage(sccmObjectInstaller, bootImagePackageXml, bootImage, cabInformation);
                     progressValue += injectPercent;
                     backgroundWorker.ReportProgress(progressValue, new ProgressInformation("Completed " + message, bootImage.Name, _CreateWorkSummary(bootImage, cabInformation), progressValue));
-                    // A failure on one image is swallowed so the remaining images still run. count
+                    // A failure on one image is reported so the remaining images still run. count
                     // therefore reports only the images that completed.
                     ++count;
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    backgroundWorker.ReportProgress(progressValue, new ProgressInformation("Failed to Create Boot Image " + counter + " of " + bootImageList.Count + " ...", bootImage.Name, e.Message, progressValue));
                 }
             }
             cabUtils.DeleteExtractionFolder(extractPath);
@@ -516,13 +521,14 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
 
             try
             {
-                // Any failure while creating the WIM is swallowed here. CreateBootImage then
-                // continues with the refresh and the injection.
+                // A failure while creating the WIM stops this image. CreateBootImage then goes on
+                // with the next one.
                 FileInfo oldImage = sccmObjectInstaller.GetExistingBootWim(xmlNode);
                 sccmObjectInstaller.CreateBootWim(xmlNode, oldImage);
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                throw new Exception("Failed to create Boot Image: " + bootImage.Name + Environment.NewLine + e.Message);
             }
         }
 

@@ -99,7 +99,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             foreach (CabDriverInformation cabDriverInformation in CabDriverInformationList)
             {
                 if ((bootImage.Architecture.Equals(cabDriverInformation.Architecture, StringComparison.InvariantCultureIgnoreCase))
-                    && (bootImage.OSVersion.Major != cabDriverInformation.OSVersion.Major)
+                    && (bootImage.OSVersion.Major == cabDriverInformation.OSVersion.Major)
                     )
                 {
                     return cabDriverInformation;

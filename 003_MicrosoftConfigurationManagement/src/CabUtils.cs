@@ -181,9 +181,9 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             XmlDocument manifestXmlDoc = new XmlDocument();
             manifestXmlDoc.Load(extractedManifestFile);
 
-            // The manifest is already loaded into memory, so the folder can be removed before it
-            // is validated.
-            DeleteExtractionFolder(extractionFolderPath);
+            // The manifest is already loaded into memory, so the folder it was extracted to can be
+            // removed before it is validated.
+            DeleteExtractionFolder(Path.GetDirectoryName(extractedManifestFile));
             if (!isValidCab(manifestXmlDoc))
             {
                 throw new Exception("Error - Invalid Cab: " + cabFileName);
@@ -319,8 +319,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             cabFile.Extract(this.CabManifestFileName);
 
             // The file lands in a fresh random folder under the temp path, not in
-            // extractionFolderPath; the caller deletes extractionFolderPath, so this temp folder
-            // remains.
+            // extractionFolderPath; the caller deletes that folder once it has read the file.
             return Path.Combine(tempFileName, this.CabManifestFileName);
         }
 
