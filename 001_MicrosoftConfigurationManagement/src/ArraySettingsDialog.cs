@@ -102,7 +102,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.ArrayBuilder
                                     // A Name that GetRaidDescription does not know stops the fill
                                     // here. Items added before it stay in the list, the catch
                                     // shows the error, and the prompt is not reselected.
-                                    throw new ArgumentException("displayName", Microsoft.ConfigurationManagement.OemDeployment.ArrayBuilder.Properties.Resources.ArrayBuilder_Error_InvalidParameter);
+                                    throw new ArgumentException(Microsoft.ConfigurationManagement.OemDeployment.ArrayBuilder.Properties.Resources.ArrayBuilder_Error_InvalidParameter, "displayName");
                                 }
                                 else
                                 {
