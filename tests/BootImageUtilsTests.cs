@@ -41,7 +41,7 @@ namespace Tests
                 Assert.Equal("Source & tools" + Environment.NewLine + "Contains Dell Drivers Version: A02", created.GetAttribute("Description"));
                 Assert.Equal("wim", File.ReadAllText(Path.Combine(site.Share, "OSD/Lib/BootImages/Dell/Client/x64/OEM_BOOT_IMAGE_x64.wim")));
                 Assert.Equal(new[] { "e1k.inf", "iastor.inf" }, created.GetAttribute("ReferencedDrivers").Split(';').Select(Path.GetFileName).OrderBy(name => name));
-                ProgressInformation completed = reports.Single(report => report.Status.StartsWith("Completed Boot Image"));
+                ProgressInformation completed = reports.Single(report => report.Status == "Completed Boot Image 2 of 2 ...");
                 Assert.Contains("iastor.inf\t\t9.6", completed.DetailsSections.Last().SectionContent);
                 Assert.Equal("Created 1 boot image(s). See Details below for more information.", reports.Last().Item);
 
