@@ -1,4 +1,4 @@
-// The host's part of each job, one command each: what the console and its wizards do to call
+// The host's part, one command for each thing a user does: what the console and its wizards do to call
 // this project's code, with input from files the user names.
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job 1: the Array Settings dialog, driven through its own members as its caller does.
+    /// The Array Settings dialog, driven through its own members as its caller does.
     /// </summary>
     public class ArraySettingsDialogTests
     {

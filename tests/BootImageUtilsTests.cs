@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job 8: boot images made with the drivers of a CAB.
+    /// Boot images made with the drivers of a CAB.
     /// </summary>
     public class BootImageUtilsTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Job 9: the toolkit package described from its MSI.
+    /// The toolkit package described from its MSI.
     /// </summary>
     public class CCTKPackageTests
     {

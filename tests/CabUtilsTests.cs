@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 6 and 7: reading a driver CAB and importing it as driver packages.
+    /// Reading a driver CAB and importing it as driver packages.
     /// </summary>
     public class CabUtilsTests
     {

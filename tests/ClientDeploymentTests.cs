@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Jobs 2 to 5: the step pages, the about box and the create-task-sequence dialog.
+    /// The step pages, the about box and the create-task-sequence dialog.
     /// </summary>
     public class ClientDeploymentTests
     {
