@@ -100,14 +100,14 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client
         XmlNodeList Replace(XmlNodeList xmlSource, XmlNodeList xmlDestination)
         {
 
-            foreach (XmlNode node1 in xmlDestination) //Variable
+            foreach (XmlNode variableNode in xmlDestination)
             {
                 XmlElement tempNode;
-                tempNode = node1.OwnerDocument.CreateElement("Temp");
+                tempNode = variableNode.OwnerDocument.CreateElement("Temp");
                 string xmlCode ="";
-                if (string.IsNullOrEmpty(node1.InnerText))
+                if (string.IsNullOrEmpty(variableNode.InnerText))
                 {
-                    tempNode.InnerText = node1.InnerXml;
+                    tempNode.InnerText = variableNode.InnerXml;
                     xmlCode = tempNode.InnerText;
                     // LoadXml needs a single root element, so markup with no text content is
                     // wrapped in one.
@@ -115,7 +115,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client
                 }
                 else
                 {
-                    tempNode.InnerText = node1.InnerText;
+                    tempNode.InnerText = variableNode.InnerText;
                     xmlCode = tempNode.InnerText;
                 }
 
@@ -150,7 +150,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client
                 XmlTextWriter xw = new XmlTextWriter(sw);
                 xml.WriteTo(xw);
                 xmlCode = sw.ToString();
-                node1.InnerText = xmlCode;
+                variableNode.InnerText = xmlCode;
 
 
             }

@@ -23,9 +23,9 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
 
         private System.Version _VersionInfo;
 
-        public CCTKPackage(string PVersion, string PacakgeSourcePath)
+        public CCTKPackage(string PVersion, string PackageSourcePath)
         {
-            PkgSourcePath = PacakgeSourcePath;
+            PkgSourcePath = PackageSourcePath;
             _VersionInfo = new Version(PVersion);
         }
 

@@ -72,8 +72,8 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
         /// </summary>
         public XmlDocument ManifestXmlDocument
         {
-            get { return _ManifextXmlDocument; }
-            set { _ManifextXmlDocument = value; }
+            get { return _ManifestXmlDocument; }
+            set { _ManifestXmlDocument = value; }
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
 
         private String _Version = String.Empty;
 
-        private XmlDocument _ManifextXmlDocument;
+        private XmlDocument _ManifestXmlDocument;
 
         private List<CabDriverInformation> _CabDriverInformationList;
         #endregion

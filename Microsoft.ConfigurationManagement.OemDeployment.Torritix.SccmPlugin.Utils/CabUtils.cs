@@ -69,7 +69,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
         protected int _FilesExtractedFromCabFile = 0;
 
         private BackgroundWorker _BackgroundWorkerInstance = null;
-        int UniqueBit = 0;
+        int UniqueIdNumber = 0;
 
         private string _CabFileNameOnly = string.Empty;
 
@@ -120,12 +120,12 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
 
         #region Private methods
 
-        private string getDellInstllationFolder()
+        private string getDellInstallationFolder()
         {
-            string sccmInstallationFolder = Registry.GetValue(Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Utils.Properties.Resources.Registry_BaseVendorKey,
+            string dellInstallationFolder = Registry.GetValue(Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Utils.Properties.Resources.Registry_BaseVendorKey,
                                             Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Utils.Properties.Resources.Registry_InstallationDirectory, null) as string;
             
-            return sccmInstallationFolder;
+            return dellInstallationFolder;
         }
 
         private bool isValidCab(XmlDocument manifestXmlDoc)
@@ -175,7 +175,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
         /// <returns>CabInformation</returns>
         public CabInformation GetCabInformation(string cabFileName)
         {
-            string extractionFolderPath = getDellInstllationFolder() + Path.DirectorySeparatorChar + Path.GetFileName(cabFileName);
+            string extractionFolderPath = getDellInstallationFolder() + Path.DirectorySeparatorChar + Path.GetFileName(cabFileName);
             string extractedManifestFile = ExtractFileFromCab(cabFileName, extractionFolderPath, ManifestFileName);
 
             XmlDocument manifestXmlDoc = new XmlDocument();
@@ -300,16 +300,16 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
         public string ExtractFileFromCab(string cabFileName, string extractionFolderPath, string fileToBeExtracted)
         {
             //Creating a Random Temp Folder. 
-            string tempFileName = Path.GetFileNameWithoutExtension(Path.GetRandomFileName());
-            tempFileName = Path.Combine(System.IO.Path.GetTempPath(), tempFileName);
-            Directory.CreateDirectory(tempFileName);
-            if (Directory.CreateDirectory(tempFileName) == null)
+            string tempFolderPath = Path.GetFileNameWithoutExtension(Path.GetRandomFileName());
+            tempFolderPath = Path.Combine(System.IO.Path.GetTempPath(), tempFolderPath);
+            Directory.CreateDirectory(tempFolderPath);
+            if (Directory.CreateDirectory(tempFolderPath) == null)
             {
                 throw new Exception("Could not create CAB extraction folder: " + extractionFolderPath);
             }
 
             TCabinetFile cabFile = new TCabinetFile();
-            cabFile.OutputDirectory = tempFileName;
+            cabFile.OutputDirectory = tempFolderPath;
             cabFile.FileFound += new EventHandler(this.CabinetFile_FindManifestFile);
             cabFile.IgnoreInsidePath = false;
             cabFile.Name = cabFileName;
@@ -320,7 +320,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
 
             // The file lands in a fresh random folder under the temp path, not in
             // extractionFolderPath; the caller deletes that folder once it has read the file.
-            return Path.Combine(tempFileName, this.CabManifestFileName);
+            return Path.Combine(tempFolderPath, this.CabManifestFileName);
         }
 
         /// <summary>
@@ -332,11 +332,11 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
         public bool ExtractAllFromCab(string cabFileName, string extractionFolderPath, int extractionPercentage, BackgroundWorker backgroundWorker)
         {
             //Creating a Random Temp Folder. 
-            string tempFileName = Path.GetFileNameWithoutExtension(Path.GetRandomFileName());
-            tempFileName = Path.Combine(System.IO.Path.GetTempPath(), tempFileName);
+            string tempFolderPath = Path.GetFileNameWithoutExtension(Path.GetRandomFileName());
+            tempFolderPath = Path.Combine(System.IO.Path.GetTempPath(), tempFolderPath);
             // Each call extracts into a new random temp folder, so leftovers from earlier runs
             // cannot mix in; the folder is copied to the destination and then deleted.
-            Directory.CreateDirectory(tempFileName);
+            Directory.CreateDirectory(tempFolderPath);
 
             this.CabFileNameOnly = Path.GetFileName(cabFileName);
             this.ExtractionPercentage = extractionPercentage;
@@ -351,14 +351,14 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             }
 
             TCabinetFile cabFile = new TCabinetFile();
-            cabFile.OutputDirectory = tempFileName;
+            cabFile.OutputDirectory = tempFolderPath;
             cabFile.FileFound += new EventHandler(this.CabinetFile_FileFoundCounter);
             cabFile.FileExtractBefore += new EventHandler(this.CabinetFile_FileExtractBefore);
             cabFile.IgnoreInsidePath = false;
             cabFile.Name = cabFileName;
             cabFile.ExtractAll();
-            copyDirectory(tempFileName, extractionFolderPath);
-            DeleteExtractionFolder(tempFileName);
+            copyDirectory(tempFolderPath, extractionFolderPath);
+            DeleteExtractionFolder(tempFolderPath);
             return true;
         }
 
@@ -487,28 +487,28 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             XmlDocument manifestXml = cabInformation.ManifestXmlDocument;
             XmlDocument categoryDoc = new XmlDocument();
             string categoryPath=""; 
-            string catgoryXpath="contains(@Category,'%STORAGE_CATEGORY%')";
+            string categoryXpath="contains(@Category,'%STORAGE_CATEGORY%')";
 
             try
             {
-                categoryDoc.Load(getDellInstllationFolder()+ Path.DirectorySeparatorChar + CategoryFile);
+                categoryDoc.Load(getDellInstallationFolder()+ Path.DirectorySeparatorChar + CategoryFile);
                 XmlNodeList categoryNodes = categoryDoc.SelectNodes("/MassStorageDrivers/Category[@enabled = 'true']");
                 if (categoryNodes.Count > 0)
                 {
                     // Joins the enabled category names with "or", e.g. two names A and B give
                     // contains(@Category,'A') or contains(@Category,'B').
-                    categoryPath = catgoryXpath.Replace("%STORAGE_CATEGORY%", categoryNodes[0].Attributes["name"].Value);
+                    categoryPath = categoryXpath.Replace("%STORAGE_CATEGORY%", categoryNodes[0].Attributes["name"].Value);
 
                     for (int index = 1; index < categoryNodes.Count; index++)
                     {
-                        categoryPath += " or " + catgoryXpath.Replace("%STORAGE_CATEGORY%", categoryNodes[index].Attributes["name"].Value);
+                        categoryPath += " or " + categoryXpath.Replace("%STORAGE_CATEGORY%", categoryNodes[index].Attributes["name"].Value);
                     }
                 }
                 else
                 {
                     // With no enabled categories, the category is set and the method returns
                     // before any storage file lists are assigned.
-                    categoryPath = catgoryXpath;
+                    categoryPath = categoryXpath;
                     driverPackage.StorageCategory = "MassStorage";
                     return true;
                 }
@@ -627,7 +627,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             string infName, infFullPath;
             string releaseId;
             String processStatement;
-            String addNewLine = "    ";
+            String indent = "    ";
             // Inf and OEM entries share one counter, so progress runs across both lists; a total
             // of zero never reaches the division, because neither loop runs.
             int totalFiles = driverPackage.StorageInfFiles.Count + driverPackage.StorageOemFiles.Count;
@@ -670,7 +670,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                      percentImported,
                      new ProgressInformation("Failed to import driver: " + infName,
                                              infName,
-                                             addNewLine + "Failed to import driver: " + infName,
+                                             indent + "Failed to import driver: " + infName,
                                              percentImported));
                     continue;
                 }
@@ -695,7 +695,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                     percentImported,
                     new ProgressInformation("Skipped  driver: " + infName + " - no .cat file",
                                             infName,
-                                            addNewLine + "Skipped  driver: " + infName + " - no .cat file",
+                                            indent + "Skipped  driver: " + infName + " - no .cat file",
                                             percentImported));
                     continue;
                 }
@@ -715,7 +715,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                         percentImported,
                         new ProgressInformation("Imported driver: " + infName,
                                                 infName,
-                                                addNewLine + "Imported driver: " + infName,
+                                                indent + "Imported driver: " + infName,
                                                 percentImported));
                     }
                     else
@@ -725,7 +725,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                         percentImported,
                         new ProgressInformation("Failed to import driver: " + infName,
                                                 infName,
-                                                addNewLine + "Failed to import driver: " + infName,
+                                                indent + "Failed to import driver: " + infName,
                                                 percentImported));
                         // A failed import is not counted, so later percentages stay lower and the
                         // final count falls short of the total.
@@ -767,7 +767,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                         percentImported,
                         new ProgressInformation("Imported driver: " + infName,
                                                 infName,
-                                                addNewLine + "Imported driver: " + infName,
+                                                indent + "Imported driver: " + infName,
                                                 percentImported));
                     }
                     else
@@ -777,7 +777,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                         percentImported,
                         new ProgressInformation("Failed to import driver: " + infName,
                                                 infName,
-                                                addNewLine + "Failed to import driver: " + infName,
+                                                indent + "Failed to import driver: " + infName,
                                                 percentImported));
                         continue;
                     }
@@ -940,18 +940,18 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
         {
             // The ID joins package ID, platform, OS type and architecture in upper case, e.g.
             // "P1_M_WINPE_X86"; driver nodes reuse it to name their package.
-            string s1 = DriverPackageXmlTemplate.Replace("%ID%", (driverPackage.PackageID + "_" + driverPackage.Platform + "_" + driverPackage.OSType + "_" + driverPackage.Architecture).ToUpper());
-            s1 = s1.Replace("%NAME%", driverPackage.Name);
+            string xmlData = DriverPackageXmlTemplate.Replace("%ID%", (driverPackage.PackageID + "_" + driverPackage.Platform + "_" + driverPackage.OSType + "_" + driverPackage.Architecture).ToUpper());
+            xmlData = xmlData.Replace("%NAME%", driverPackage.Name);
 
-            s1 = s1.Replace("%DESCRIPTION%", driverPackage.Description);
-            s1 = s1.Replace("%VERSION%", driverPackage.Version);
-            s1 = s1.Replace("%ISRELATIVETO%", driverPackage.IsRelativeTo);
-            s1 = s1.Replace("%PACKAGE_SOURCE_PATH%", driverPackage.PkgSourcePath);
+            xmlData = xmlData.Replace("%DESCRIPTION%", driverPackage.Description);
+            xmlData = xmlData.Replace("%VERSION%", driverPackage.Version);
+            xmlData = xmlData.Replace("%ISRELATIVETO%", driverPackage.IsRelativeTo);
+            xmlData = xmlData.Replace("%PACKAGE_SOURCE_PATH%", driverPackage.PkgSourcePath);
             
-            string finalXmlData = s1.Replace("%FOLDER_NAME%", (driverPackage.DriverPackageType == DriverPackage.PackageType.StorageDriver) ? "Dell XP Storage Driver Packages" : @"Dell System Cab Driver Packages");
-            XmlDocument myNode = new XmlDocument();
-            myNode.LoadXml(finalXmlData);
-            return myNode.FirstChild;
+            string finalXmlData = xmlData.Replace("%FOLDER_NAME%", (driverPackage.DriverPackageType == DriverPackage.PackageType.StorageDriver) ? "Dell XP Storage Driver Packages" : @"Dell System Cab Driver Packages");
+            XmlDocument xmlDocument = new XmlDocument();
+            xmlDocument.LoadXml(finalXmlData);
+            return xmlDocument.FirstChild;
         }
 
         /// <summary>
@@ -972,7 +972,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             sccmObjectInstaller.WriteDriverImportLog(": GetInfXmlNode :InfFileName is + " + infFileName + "\n");
             // Each driver is tagged with platform, OS type, architecture, version and STORAGE
             // categories, all in upper case.
-            string catgories = CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Platform.ToUpper()) +
+            string categories = CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Platform.ToUpper()) +
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.OSType.ToUpper()) +
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Architecture.ToUpper()) +
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Version.ToUpper()) +
@@ -983,21 +983,21 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             // null and this yields null too.
             string driverRootFolder = Path.GetDirectoryName(GetInfFilePath(infFileName, cabInformation));
 
-            // UniqueBit is appended so two drivers with the same release and file name still get
+            // UniqueIdNumber is appended so two drivers with the same release and file name still get
             // distinct IDs; it grows for the life of this instance.
-            string s1 = InfXmlTemplate.Replace("%ID%", "DRVR_" + releaseID + "_" + Path.GetFileNameWithoutExtension(infFileName)+"_"+ this.UniqueBit);
-            s1 = s1.Replace("%DRIVER_PATH%", driverRootFolder);
-            s1 = s1.Replace("%CATEGORIES%", catgories);
+            string xmlData = InfXmlTemplate.Replace("%ID%", "DRVR_" + releaseID + "_" + Path.GetFileNameWithoutExtension(infFileName)+"_"+ this.UniqueIdNumber);
+            xmlData = xmlData.Replace("%DRIVER_PATH%", driverRootFolder);
+            xmlData = xmlData.Replace("%CATEGORIES%", categories);
             //Only the part after the last "\" is required.
-            s1 = s1.Replace("%INF_FILE%", Path.GetFileName(infFileName));
+            xmlData = xmlData.Replace("%INF_FILE%", Path.GetFileName(infFileName));
 
-            string finalXmlData = s1.Replace("%PACKAGE_ID%", (driverPackage.PackageID + "_" + driverPackage.Platform + "_" + driverPackage.OSType + "_" + driverPackage.Architecture).ToUpper());
+            string finalXmlData = xmlData.Replace("%PACKAGE_ID%", (driverPackage.PackageID + "_" + driverPackage.Platform + "_" + driverPackage.OSType + "_" + driverPackage.Architecture).ToUpper());
             finalXmlData = finalXmlData.Replace("%FOLDER_NAME%", @"Dell XP Storage Drivers");
-            UniqueBit++;
-            XmlDocument myNode = new XmlDocument();
+            UniqueIdNumber++;
+            XmlDocument xmlDocument = new XmlDocument();
             sccmObjectInstaller.WriteDriverImportLog(": GetInfXmlNode :" + finalXmlData + "\n");
-            myNode.LoadXml(finalXmlData);
-            return myNode.FirstChild;
+            xmlDocument.LoadXml(finalXmlData);
+            return xmlDocument.FirstChild;
         }
         /// <summary>
         /// Returns the OEM xml Node
@@ -1016,7 +1016,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                 return null;
             }
             sccmObjectInstaller.WriteDriverImportLog(": GetOemXmlNode :OEMFileName is + " + oemFileName + "\n");
-            string catgories = CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Platform.ToUpper()) +
+            string categories = CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Platform.ToUpper()) +
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.OSType.ToUpper()) +
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Architecture.ToUpper()) +
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Version.ToUpper()) +
@@ -1025,23 +1025,23 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             string dellInstallationMediaLocation = Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.IntegrationKitUtilities.GetConfigMgrRegistryStringValue("Identification", "Installation Directory");
             string driverRootFolder = Path.GetDirectoryName(GetInfFilePath(oemFileName, cabinformation));
 
-            // Same ID scheme as inf drivers, sharing the one UniqueBit counter, so IDs stay
+            // Same ID scheme as inf drivers, sharing the one UniqueIdNumber counter, so IDs stay
             // distinct across both kinds.
-            string s1 = oemXmlTemplate.Replace("%ID%", "DRVR_" + releaseID + "_" + Path.GetFileNameWithoutExtension(oemFileName) + "_" + this.UniqueBit);
-            s1 = s1.Replace("%DRIVER_PATH%", driverRootFolder);
-            s1 = s1.Replace("%CATEGORIES%", catgories);
+            string xmlData = oemXmlTemplate.Replace("%ID%", "DRVR_" + releaseID + "_" + Path.GetFileNameWithoutExtension(oemFileName) + "_" + this.UniqueIdNumber);
+            xmlData = xmlData.Replace("%DRIVER_PATH%", driverRootFolder);
+            xmlData = xmlData.Replace("%CATEGORIES%", categories);
             //Only the part after the last "\" is required.
-            s1 = s1.Replace("%OEM_FILE%", Path.GetFileName(oemFileName));
+            xmlData = xmlData.Replace("%OEM_FILE%", Path.GetFileName(oemFileName));
 
-            string finalXmlData = s1.Replace("%PACKAGE_ID%", (driverPackage.PackageID + "_" + driverPackage.Platform + "_" + driverPackage.OSType + "_" + driverPackage.Architecture).ToUpper());
+            string finalXmlData = xmlData.Replace("%PACKAGE_ID%", (driverPackage.PackageID + "_" + driverPackage.Platform + "_" + driverPackage.OSType + "_" + driverPackage.Architecture).ToUpper());
 
             finalXmlData = finalXmlData.Replace("%FOLDER_NAME%", @"Dell XP Storage Drivers");
            
-            UniqueBit++;
-            XmlDocument myNode = new XmlDocument();
+            UniqueIdNumber++;
+            XmlDocument xmlDocument = new XmlDocument();
             sccmObjectInstaller.WriteDriverImportLog(": GetoemXmlNode :" + finalXmlData + "\n");
-            myNode.LoadXml(finalXmlData);
-            return myNode.FirstChild;
+            xmlDocument.LoadXml(finalXmlData);
+            return xmlDocument.FirstChild;
         }
 
         /// <summary>
@@ -1072,11 +1072,11 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                                                     .Replace("%FOLDER_NAME%", "Dell System Cab Driver Packages")
                                                     .Replace("%OBJECT_TYPE%", "DriverPackage");
             }
-            XmlDocument myNode = new XmlDocument();
+            XmlDocument xmlDocument = new XmlDocument();
             // The fragments are wrapped in one Folders root so that one or two folders load as a
             // single XML node.
-            myNode.LoadXml("<Folders>" + finalXmlData + "</Folders>");
-            return myNode.FirstChild;
+            xmlDocument.LoadXml("<Folders>" + finalXmlData + "</Folders>");
+            return xmlDocument.FirstChild;
         }
 
         #endregion Private Methods.
