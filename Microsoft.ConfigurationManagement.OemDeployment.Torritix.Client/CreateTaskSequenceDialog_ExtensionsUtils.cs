@@ -164,9 +164,8 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.Client
         XmlNodeList ReplaceConfig(XmlNodeList xmlSource, XmlNodeList xmlDestination)
         {
 
-            foreach (XmlNode node1 in xmlDestination)
+            foreach (XmlNode node in xmlDestination)
             {
-                XmlNode node = node1;
                 int cnt = node.ChildNodes.Count;
 
                 for (int i = 0; i < cnt; i++)

@@ -342,7 +342,6 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             this.ExtractionPercentage = extractionPercentage;
             this.BackgroundWorkerInstance = backgroundWorker;
 
-            SccmObjectInstallerDellExtensions sccmObjectInstaller = new SccmObjectInstallerDellExtensions(Connection);
             // The temp folder already exists when this check returns false, so a null name leaves
             // it behind.
             if (cabFileName == null)
@@ -424,7 +423,6 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             bool createStorageDriverPackage)
         {
             List<DriverPackage> driverPackages = new List<DriverPackage>();
-            StringBuilder driverPackageXml = new StringBuilder();
             DriverPackage driverPackage;
             foreach (string architecture in architectures)
             {
@@ -458,7 +456,7 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                             // The storage package is a clone of the driver package just added, so
                             // both share platform, OS and version and differ in type, category and
                             // source path.
-                            driverPackage = ((ICloneable)driverPackage).Clone() as DriverPackage;
+                            driverPackage = driverPackage.Clone() as DriverPackage;
                             driverPackage.DriverPackageType = DriverPackage.PackageType.StorageDriver;
                             SetStorageCategory(cabInformation, driverPackage);
                             // All storage packages from one cab share this single "_MassStorage"
@@ -631,8 +629,6 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
             // Inf and OEM entries share one counter, so progress runs across both lists; a total
             // of zero never reaches the division, because neither loop runs.
             int totalFiles = driverPackage.StorageInfFiles.Count + driverPackage.StorageOemFiles.Count;
-
-            String ddpath = Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.IntegrationKitUtilities.GetConfigMgrRegistryStringValue("Identification", "Installation Directory") + Path.DirectorySeparatorChar;
 
 
             backgroundWorker.ReportProgress(
@@ -856,7 +852,6 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
         {
             bool sccmFolderCreated = false;
             bool storageSccmFolderCreated = false;
-            StringBuilder processStatement = new StringBuilder();
             int progressPercent = 0;
             foreach (DriverPackage driverPackage in driverPackageList)
             {
@@ -978,7 +973,6 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Version.ToUpper()) +
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", "STORAGE");
 
-            string dellInstallationMediaLocation = Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.IntegrationKitUtilities.GetConfigMgrRegistryStringValue("Identification", "Installation Directory");
             // The driver folder is found on disk; when the file is missing, GetInfFilePath returns
             // null and this yields null too.
             string driverRootFolder = Path.GetDirectoryName(GetInfFilePath(infFileName, cabInformation));
@@ -1022,7 +1016,6 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", driverPackage.Version.ToUpper()) +
                                CategoriesXmlTemplate.Replace("%CATEGORY_NAME%", "STORAGE");
 
-            string dellInstallationMediaLocation = Microsoft.ConfigurationManagement.IntegrationDevelopmentKit.IntegrationKitUtilities.GetConfigMgrRegistryStringValue("Identification", "Installation Directory");
             string driverRootFolder = Path.GetDirectoryName(GetInfFilePath(oemFileName, cabinformation));
 
             // Same ID scheme as inf drivers, sharing the one UniqueIdNumber counter, so IDs stay
