@@ -8,7 +8,6 @@ namespace Microsoft.ConfigurationManagement.OemDeployment.Torritix.SccmPlugin.Ut
     using Microsoft.ConfigurationManagement.ManagementProvider.WqlQueryEngine;
     using Microsoft.ConfigurationManagement.IntegrationDevelopmentKit;
     using CabinetFile;
-    using System.Text;
     using System.Diagnostics;
     using Microsoft.Win32;
     using System.Text.RegularExpressions;
